@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="CatalogService.asmx.cs" Class="MusicCatalog.Web.CatalogService" %>
