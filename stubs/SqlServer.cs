@@ -161,18 +161,19 @@ class SqlServer
     static void Rpc(SqliteConnection db, BinaryReader r, BinaryWriter w)
     {
         r.ReadBytes(6);  // 0xFFFF, procedure id 10, option flags
-        var values = new List<object>();
+        string sql = null;
         var parameters = new Dictionary<string, object>();
         while (r.BaseStream.Position < r.BaseStream.Length)
         {
             var name = Encoding.Unicode.GetString(r.ReadBytes(2 * r.ReadByte()));
             r.ReadByte();  // status flags
             var value = Value(r);
-            values.Add(value);
             if (name != "")
                 parameters[name] = value;
+            else if (sql == null)
+                sql = (string)value;
         }
-        Batch(db, (string)values[0], parameters, w);
+        Batch(db, sql, parameters, w);
         Done(w, 0xFD, 0, 0);
     }
 
